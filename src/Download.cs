@@ -11,7 +11,7 @@ using System.Collections;
 
 public class Download : MainScript {
 
-	private string host = "s3.amazonaws.com";
+	public string host = "s3.amazonaws.com";
 	private string gsFileLocation = "/mosesmovies"; 
 	private bool bPauseMenuLoad;
 	private bool bActualDownloaded;

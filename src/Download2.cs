@@ -19,7 +19,7 @@ public class Download2 : MainScript
 {
 
 
-    private string host = "s3.amazonaws.com";
+    public string host = "s3.amazonaws.com";
     private string gsFileLocation = "/mosesmovies";
     string scenesversion = "8";
     bool bPauseMenuLoad = false;
@@ -162,6 +162,7 @@ public class Download2 : MainScript
         if (giSection == 0)
         {
             StartCoroutine(GetRaisedMoneyWS());
+            StartCoroutine(GetLocalizeConfig());
         }
         ProgressCode.FillAmount(0);
         StartDownload();
