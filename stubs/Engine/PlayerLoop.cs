@@ -44,6 +44,7 @@ namespace UnityEngine
             GUI.color = new Color(1f, 1f, 1f, 1f);
             GUI.drawnTexture = null;
             AudioListener.pause = false;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
         }
     }
 
