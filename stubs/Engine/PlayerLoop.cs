@@ -23,8 +23,9 @@ namespace UnityEngine
             }
             foreach (Component component in GameObject.LiveComponents())
                 component.Send("Update");
+            // One stopped earlier in this frame, by SetActive(false), does not step.
             foreach (Coroutine coroutine in Coroutine.running.ToArray())
-                if (coroutine.Ready())
+                if (Coroutine.running.Contains(coroutine) && coroutine.Ready())
                     coroutine.Step();
             foreach (Component component in GameObject.LiveComponents())
                 component.Send("OnGUI");

@@ -1,7 +1,5 @@
 // Stand-in for the game engine: UI components and scenes. There are no scene files, so loading a
 // scene switches its name, restarts the level's time and tells every live component.
-using System.Linq;
-
 namespace UnityEngine.UI
 {
     public class Text : Behaviour
@@ -40,7 +38,7 @@ namespace UnityEngine.SceneManagement
         {
             active = new Scene { name = sceneName };
             Time.timeSinceLevelLoad = 0f;
-            foreach (Component component in GameObject.LiveComponents().ToArray())
+            foreach (Component component in GameObject.LiveComponents())
                 component.Send("OnLevelWasLoaded");
         }
     }
