@@ -327,7 +327,12 @@ public class Download : MainScript {
         float fCurrentTime = Time.timeSinceLevelLoad;
         float fDiffTime = fCurrentTime - gfTimeLevelStart;
         if (fDiffTime > 15f)
+        {
+            n = 0;
+            fileStream.Close();
+            client.Close();
             StartDownload();
+        }
 
         byte[] buffer = new byte[256 * 1024];
         if (n < (long)contentLength)

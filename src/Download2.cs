@@ -5,6 +5,7 @@ using System.Net.Security;
 using System;
 using System.Text.RegularExpressions;
 using System.Collections;
+using System.Threading.Tasks;
 
 using UnityEngine.SceneManagement;
 using UnityEngine;
@@ -646,6 +647,9 @@ public class Download2 : MainScript
         DownloadStarted = true;
     }
     AssetBundle bundles0, bundles1, bundles2, bundles3;
+    // The transfer is read in blocks of up to 256 KB, one read at a time.
+    byte[] buffer = new byte[262144];
+    Task<int> pendingRead;
 
     void Update()
     {
@@ -657,24 +661,29 @@ public class Download2 : MainScript
             float timeLevelStart = Time.timeSinceLevelLoad;
             float bytesInaSec = timeLevelStart - gfTimeLevelStart;
             // After more than 15 seconds without data the file is requested again from the start.
-            // The older socket and file stream are not closed here.
             if (bytesInaSec > 15)
             {
+                n = 0;
+                pendingRead = null;
+                fileStream.Close();
+                client.Close();
                 StartDownload();
             }
-            // The transfer is read in blocks of up to 256 KB, one read per frame.
-            byte[] buffer = new byte[262144];
 
 
 
             if (n < contentLength)
             {
                 // Once a read has returned data, later frames read even without DataAvailable,
-                // since TLS may already hold decrypted bytes in its buffer.
-                if (networkStream.DataAvailable || read > 0)
+                // since TLS may already hold decrypted bytes in its buffer. The read is waited on
+                // across frames, so a pause in the network does not hold a frame.
+                if (pendingRead == null && (networkStream.DataAvailable || read > 0))
+                    pendingRead = sslStream.ReadAsync(buffer, 0, buffer.Length);
+                if (pendingRead != null && pendingRead.IsCompleted)
                 {
 
-                    read = sslStream.Read(buffer, 0, buffer.Length);
+                    read = pendingRead.Result;
+                    pendingRead = null;
                     n += read;
                     fileStream.Write(buffer, 0, read);
 

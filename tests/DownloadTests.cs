@@ -109,6 +109,18 @@ public class DownloadTests : SceneTest
     }
 
     [Fact]
+    public void AnActVideoStalledFifteenSecondsIsAskedForAgainAndFetchedWhole()
+    {
+        byte[] served = Bucket.Put("Act3.mp4", 300 * 1024);
+        S3StandIn.StallNext = 5;
+        Download download = Downloader<Download>("Act3");
+        download.StartDownloadNow(3);
+        RunUntil(() => ActiveScene == "Act3");
+
+        Assert.Equal(served, File.ReadAllBytes(Fetched("Act3.mp4")));
+    }
+
+    [Fact]
     public void ActOneIsFlaggedAndLaunchedWithoutAFetch()
     {
         Download download = Downloader<Download>("Act1");
@@ -223,6 +235,28 @@ public class DownloadTests : SceneTest
             Assert.Equal(served[i], File.ReadAllBytes(Fetched(files[i])));
         Assert.Equal(new[] { 0, 21, 43, 89, 100 }, Percentages(shown));
         Assert.True(Core.AssetBundleLoaded2);
+    }
+
+    [Fact]
+    public void AStalledEpisodeIsAskedForAgainWithoutHoldingAFrame()
+    {
+        byte[] served = Bucket.Put("Intro.mp4", 300 * 1024);
+        Bucket.Put("Act1.mp4", 1500);
+        FlagScenes(true);
+        S3StandIn.StallNext = 5;
+        Download2 download = Downloader<Download2>("Act1");
+        download.StartDownloadNow(1);
+        System.Diagnostics.Stopwatch frame = System.Diagnostics.Stopwatch.StartNew();
+        System.TimeSpan longest = System.TimeSpan.Zero;
+        RunUntil(() =>
+        {
+            longest = frame.Elapsed > longest ? frame.Elapsed : longest;
+            frame.Restart();
+            return ActiveScene == "Act1";
+        });
+
+        Assert.Equal(served, File.ReadAllBytes(Fetched("Intro.mp4")));
+        Assert.True(longest < System.TimeSpan.FromSeconds(1), "a frame took " + longest);
     }
 
     [Fact]

@@ -1,7 +1,9 @@
 // Stand-in for the S3 file server: serves one folder as a bucket on this machine, plain HTTP on
-// port 80 and HTTPS on port 443 with a self-signed certificate for localhost.
+// port 80 and HTTPS on port 443 with a self-signed certificate for localhost. A host may make the
+// next reply stall halfway, as a network does.
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -13,6 +15,9 @@ using Microsoft.Extensions.Logging;
 
 public static class S3StandIn
 {
+    /// <summary>Seconds that the next reply waits after the first half of its body; 0 for none.</summary>
+    public static int StallNext;
+
     /// <summary>
     /// Starts serving GET /bucket/key as the file key under folder, or 404. The certificate is
     /// written as PEM to certificatePem, for a client that is to trust it.
@@ -44,7 +49,11 @@ public static class S3StandIn
             // later, as over a real network: a client reads the headers alone.
             await context.Response.Body.FlushAsync();
             await Task.Delay(50);
-            await context.Response.Body.WriteAsync(body);
+            int stall = Interlocked.Exchange(ref StallNext, 0);
+            await context.Response.Body.WriteAsync(body.AsMemory(0, body.Length / 2));
+            await context.Response.Body.FlushAsync();
+            await Task.Delay(stall * 1000);
+            await context.Response.Body.WriteAsync(body.AsMemory(body.Length / 2));
         });
         app.Start();
         return app;
