@@ -235,30 +235,40 @@ public class Download : MainScript {
         else
             client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-        client.Connect(host, 80);
-        networkStream = new NetworkStream(client);
-
-        Byte[] sendBytes = Encoding.Default.GetBytes(request);
-        networkStream.Write(sendBytes, 0, sendBytes.Length);
-
-        BinaryReader reader = new BinaryReader(networkStream, Encoding.Default);
-        StringBuilder headerBuilder = new StringBuilder();
-        string line;
-        do
+        try
         {
-            line = "";
-            char a = '\0';
-            while ((a = reader.ReadChar()) != '\r')
+            client.Connect(host, 80);
+            networkStream = new NetworkStream(client);
+
+            Byte[] sendBytes = Encoding.Default.GetBytes(request);
+            networkStream.Write(sendBytes, 0, sendBytes.Length);
+
+            BinaryReader reader = new BinaryReader(networkStream, Encoding.Default);
+            StringBuilder headerBuilder = new StringBuilder();
+            string line;
+            do
             {
-                line += a;
-            }
+                line = "";
+                char a = '\0';
+                while ((a = reader.ReadChar()) != '\r')
+                {
+                    line += a;
+                }
 
-            char b = reader.ReadChar();
-            headerBuilder.Append(line + "\r\n");
-        } while (line.Length > 0);
+                char b = reader.ReadChar();
+                headerBuilder.Append(line + "\r\n");
+            } while (line.Length > 0);
+            if (!Regex.IsMatch(headerBuilder.ToString(), @"^HTTP/\S+ 200 "))
+                throw new IOException(headerBuilder.ToString());
 
-        Regex regex = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
-        contentLength = uint.Parse(regex.Match(headerBuilder.ToString()).Value);
+            Regex regex = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
+            contentLength = uint.Parse(regex.Match(headerBuilder.ToString()).Value);
+        }
+        catch
+        {
+            client.Close();
+            throw;
+        }
 
         fileStream = new FileStream(Application.persistentDataPath + "/" + sFileName, FileMode.Create);
 

@@ -614,33 +614,43 @@ public class Download2 : MainScript
             client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         }
 
-        client.Connect(host, 443);
-
-        networkStream = new NetworkStream(client);
-        sslStream = new SslStream(networkStream, false);
-        sslStream.AuthenticateAsClient(host);
-        byte[] bytesToSend = System.Text.Encoding.Default.GetBytes(request);
-        sslStream.Write(bytesToSend, 0, bytesToSend.Length);
-        BinaryReader reader = new BinaryReader(sslStream, System.Text.Encoding.Default);
-        string header = string.Empty; string s;
-        // Each header line ends in CRLF: the loop reads up to '\r', then drops the '\n'. An empty
-        // line ends the headers.
-        do
+        try
         {
-            s = string.Empty;
-            char c = default(char);
-            while ((c = reader.ReadChar()) != '\r')
-            {
-                s += c;
-            }
-            c = reader.ReadChar();
-            header += s + "\r\n";
-        } while (s.Length > 0);
+            client.Connect(host, 443);
 
-        Regex contentLengthRegex = new Regex(@"(?<=Content-Length:\s)\d+",
-                               RegexOptions.IgnoreCase);
-        // Throws when the response has no Content-Length header, for example a chunked reply.
-        contentLength = uint.Parse(contentLengthRegex.Match(header).Value);
+            networkStream = new NetworkStream(client);
+            sslStream = new SslStream(networkStream, false);
+            sslStream.AuthenticateAsClient(host);
+            byte[] bytesToSend = System.Text.Encoding.Default.GetBytes(request);
+            sslStream.Write(bytesToSend, 0, bytesToSend.Length);
+            BinaryReader reader = new BinaryReader(sslStream, System.Text.Encoding.Default);
+            string header = string.Empty; string s;
+            // Each header line ends in CRLF: the loop reads up to '\r', then drops the '\n'. An empty
+            // line ends the headers.
+            do
+            {
+                s = string.Empty;
+                char c = default(char);
+                while ((c = reader.ReadChar()) != '\r')
+                {
+                    s += c;
+                }
+                c = reader.ReadChar();
+                header += s + "\r\n";
+            } while (s.Length > 0);
+            if (!Regex.IsMatch(header, @"^HTTP/\S+ 200 "))
+                throw new IOException(header);
+
+            Regex contentLengthRegex = new Regex(@"(?<=Content-Length:\s)\d+",
+                                   RegexOptions.IgnoreCase);
+            // Throws when the response has no Content-Length header, for example a chunked reply.
+            contentLength = uint.Parse(contentLengthRegex.Match(header).Value);
+        }
+        catch
+        {
+            client.Close();
+            throw;
+        }
 
         // FileMode.Create truncates, so a retried file starts again from byte 0.
         fileStream = new FileStream(Application.persistentDataPath + "/" + sFileName, FileMode.Create);

@@ -260,6 +260,16 @@ public class DownloadTests : SceneTest
     }
 
     [Fact]
+    public void AFileTheServerDoesNotHaveIsNeitherSavedNorFlagged()
+    {
+        Assert.Throws<IOException>(() => Downloader<Download>("Act3").StartDownloadNow(3));
+        Assert.Throws<IOException>(() => Downloader<Download2>("Act1").StartDownloadNow(1));
+        Frames(2);
+
+        Assert.False(PlayerPrefs.HasKey("DLAct3.mp4") || PlayerPrefs.HasKey("DLIntro.mp4"));
+    }
+
+    [Fact]
     public void TheLastGroupEndsInTheActEightMovie()
     {
         foreach (string act in new[] { "Act5", "Act6", "Act7", "Act8" })
