@@ -48,8 +48,10 @@ public class MainScript : MonoBehaviour
         }
 
         // fadeDir -1 clears the overlay and 1 covers the screen. At speed 0.5 a full fade takes 2
-        // seconds. It uses Time.deltaTime, so the fade stalls while timeScale is 0.
-        alpha += fadeDir * fadeSpeed * Time.deltaTime;
+        // seconds. It uses Time.deltaTime, so the fade stalls while timeScale is 0. It moves once a
+        // frame, on the repaint, though OnGUI is called for each GUI event.
+        if (Event.current.type == EventType.Repaint)
+            alpha += fadeDir * fadeSpeed * Time.deltaTime;
         alpha = Mathf.Clamp01(alpha);
 
         if (alpha == 0f)

@@ -21,6 +21,15 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) => drawnTexture = image;
     }
 
+    public enum EventType { Layout, Repaint }
+
+    /// <summary>The GUI event that OnGUI is called for.</summary>
+    public class Event
+    {
+        public static Event current { get; internal set; }
+        public EventType type { get; internal set; }
+    }
+
     public class Animator : Behaviour
     {
         /// <summary>The state last played.</summary>

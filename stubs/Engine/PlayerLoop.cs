@@ -27,8 +27,13 @@ namespace UnityEngine
             foreach (Coroutine coroutine in Coroutine.running.ToArray())
                 if (Coroutine.running.Contains(coroutine) && coroutine.Ready())
                     coroutine.Step();
-            foreach (Component component in GameObject.LiveComponents())
-                component.Send("OnGUI");
+            // OnGUI goes once for each GUI event of the frame: the layout, then the repaint.
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current = new Event { type = type };
+                foreach (Component component in GameObject.LiveComponents())
+                    component.Send("OnGUI");
+            }
             Input.EndFrame();
         }
 
