@@ -113,9 +113,9 @@ public class Core : MonoBehaviour {
 				break;
 			}
 			PlayerPrefs.SetString("Language",sActualLanguage);
-			return PlayerPrefs.GetString ("Language").ToString();
+			return PlayerPrefs.GetString ("Language");
 		}
-		return PlayerPrefs.GetString ("Language").ToString();
+		return PlayerPrefs.GetString ("Language");
 	}
 
 	/// <summary>
@@ -201,7 +201,7 @@ public class Core : MonoBehaviour {
 	{
 
 		// Only a stored 1 counts as played, so a missing key reads as not played.
-		if(PlayerPrefs.GetInt("Act"+sActNumber.ToString()) == 1)
+		if(PlayerPrefs.GetInt("Act"+sActNumber) == 1)
 		{
 			return true;
 		}
@@ -210,7 +210,7 @@ public class Core : MonoBehaviour {
 	public static void CurrentActSetPlayed(string sActNumber)
 	{
 		
-		PlayerPrefs.SetInt("Act"+sActNumber.ToString(),1);
+		PlayerPrefs.SetInt("Act"+sActNumber,1);
 	}
 
 	public static void SetCurrentActComplete(int iCurrentActComplete)

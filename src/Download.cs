@@ -345,7 +345,7 @@ public class Download : MainScript {
         }
 
         byte[] buffer = new byte[256 * 1024];
-        if (n < (long)contentLength)
+        if (n < contentLength)
         {
             if (networkStream.DataAvailable)
             {

@@ -210,7 +210,7 @@ public class Download2 : MainScript
         // pauses so the loading screen still shows progress.
         if (bActualDownloaded == false)
         {
-            ProgressCode.FillAmount((float)0.25);
+            ProgressCode.FillAmount(0.25f);
             ProgressText.text = "25%";
             yield return new WaitForSeconds(1);
 
@@ -242,7 +242,7 @@ public class Download2 : MainScript
         if (bActualDownloaded == false)
         {
 
-            ProgressCode.FillAmount((float)0.50);
+            ProgressCode.FillAmount(0.50f);
             ProgressText.text = "50%";
             yield return new WaitForSeconds(1);
 
@@ -274,7 +274,7 @@ public class Download2 : MainScript
         if (bActualDownloaded == false)
         {
 
-            ProgressCode.FillAmount((float)0.75);
+            ProgressCode.FillAmount(0.75f);
             ProgressText.text = "75%";
             yield return new WaitForSeconds(1);
 
@@ -389,22 +389,22 @@ public class Download2 : MainScript
                     // keeps going across files. Example: starting scenes2 gives (8000000 +
                     // 6000000) / 73000000, about 19%.
                     iCompleteBytes = 0;
-                    StartDownloadProcess(gsFileLocation + "" + scenepart + "scenes0.dat", "scenes0.dat");
+                    StartDownloadProcess(gsFileLocation + scenepart + "scenes0.dat", "scenes0.dat");
                 }
                 else if (!PlayerPrefs.HasKey("DLscenes1.dat") && iScenesBytes1 != 0)
                 {
                     iCompleteBytes = iScenesBytes0;
-                    StartDownloadProcess(gsFileLocation + "" + scenepart + "scenes1.dat", "scenes1.dat");
+                    StartDownloadProcess(gsFileLocation + scenepart + "scenes1.dat", "scenes1.dat");
                 }
                 else if (!PlayerPrefs.HasKey("DLscenes2.dat") && iScenesBytes2 != 0)
                 {
                     iCompleteBytes = iScenesBytes0 + iScenesBytes1;
-                    StartDownloadProcess(gsFileLocation + "" + scenepart + "scenes2.dat", "scenes2.dat");
+                    StartDownloadProcess(gsFileLocation + scenepart + "scenes2.dat", "scenes2.dat");
                 }
                 else if (!PlayerPrefs.HasKey("DLscenes3.dat") && iScenesBytes3 != 0)
                 {
                     iCompleteBytes = iScenesBytes0 + iScenesBytes1 + iScenesBytes2;
-                    StartDownloadProcess(gsFileLocation + "" + scenepart + "scenes3.dat", "scenes3.dat");
+                    StartDownloadProcess(gsFileLocation + scenepart + "scenes3.dat", "scenes3.dat");
                 }
 
             }
