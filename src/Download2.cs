@@ -668,10 +668,10 @@ public class Download2 : MainScript
         if (DownloadStarted == true && bCompleted == false)
         {
 
-            float timeLevelStart = Time.timeSinceLevelLoad;
-            float bytesInaSec = timeLevelStart - gfTimeLevelStart;
+            float fCurrentTime = Time.timeSinceLevelLoad;
+            float fDiffTime = fCurrentTime - gfTimeLevelStart;
             // After more than 15 seconds without data the file is requested again from the start.
-            if (bytesInaSec > 15)
+            if (fDiffTime > 15)
             {
                 n = 0;
                 pendingRead = null;
@@ -704,9 +704,9 @@ public class Download2 : MainScript
                     ProgressCode.FillAmount(fPercentage);
 
                     // Example: 36500000 of 73000000 bytes gives 0.5, shown as "50%".
-                    int iPerce = Convert.ToInt16(fPercentage * 100);
+                    int iPercent = Convert.ToInt16(fPercentage * 100);
 
-                    ProgressText.text = iPerce + "%";
+                    ProgressText.text = iPercent + "%";
 
                     gfTimeLevelStart = Time.timeSinceLevelLoad;
                 }
