@@ -255,7 +255,7 @@ public class Download : MainScript {
                     line += a;
                 }
 
-                char b = reader.ReadChar();
+                reader.ReadChar();
                 headerBuilder.Append(line + "\r\n");
             } while (line.Length > 0);
             if (!Regex.IsMatch(headerBuilder.ToString(), @"^HTTP/\S+ 200 "))

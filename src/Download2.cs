@@ -431,7 +431,7 @@ public class Download2 : MainScript
                 // loading it a second time.
                 if (Core.AssetBundleLoaded1 == false && PlayerPrefs.HasKey("DLscenes1.dat"))
                 {
-                    AssetBundle asset = AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes1.dat");
+                    AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes1.dat");
                     Core.AssetBundleLoaded1 = true;
                 }
                 LaunchCompleteScene();
@@ -471,7 +471,7 @@ public class Download2 : MainScript
 
                 if (Core.AssetBundleLoaded2 == false && PlayerPrefs.HasKey("DLscenes2.dat"))
                 {
-                    AssetBundle asset = AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes2.dat");
+                    AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes2.dat");
                     Core.AssetBundleLoaded2 = true;
                 }
 
@@ -525,7 +525,7 @@ public class Download2 : MainScript
 
                 if (Core.AssetBundleLoaded3 == false && PlayerPrefs.HasKey("DLscenes3.dat"))
                 {
-                    AssetBundle asset = AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes3.dat");
+                    AssetBundle.LoadFromFile(Application.persistentDataPath + "/scenes3.dat");
                     Core.AssetBundleLoaded3 = true;
                 }
 
@@ -635,7 +635,7 @@ public class Download2 : MainScript
                 {
                     s += c;
                 }
-                c = reader.ReadChar();
+                reader.ReadChar();
                 header += s + "\r\n";
             } while (s.Length > 0);
             if (!Regex.IsMatch(header, @"^HTTP/\S+ 200 "))
