@@ -353,11 +353,11 @@ public class Download : MainScript {
                 n += read;
                 fileStream.Write(buffer, 0, read);
                 iCompleteBytes += read;
-                float f = iCompleteBytes / iTotalBytes;
+                float fPercentage = iCompleteBytes / iTotalBytes;
 
-                ProgressCode.FillAmount(f);
-                int i = Convert.ToInt16(f * 100f);
-                ProgressText.text = i + "%";
+                ProgressCode.FillAmount(fPercentage);
+                int iPercent = Convert.ToInt16(fPercentage * 100f);
+                ProgressText.text = iPercent + "%";
 
                 gfTimeLevelStart = Time.timeSinceLevelLoad;
             }

@@ -624,20 +624,20 @@ public class Download2 : MainScript
             byte[] bytesToSend = System.Text.Encoding.Default.GetBytes(request);
             sslStream.Write(bytesToSend, 0, bytesToSend.Length);
             BinaryReader reader = new BinaryReader(sslStream, System.Text.Encoding.Default);
-            string header = string.Empty; string s;
+            string header = string.Empty; string line;
             // Each header line ends in CRLF: the loop reads up to '\r', then drops the '\n'. An empty
             // line ends the headers.
             do
             {
-                s = string.Empty;
+                line = string.Empty;
                 char c = default(char);
                 while ((c = reader.ReadChar()) != '\r')
                 {
-                    s += c;
+                    line += c;
                 }
                 reader.ReadChar();
-                header += s + "\r\n";
-            } while (s.Length > 0);
+                header += line + "\r\n";
+            } while (line.Length > 0);
             if (!Regex.IsMatch(header, @"^HTTP/\S+ 200 "))
                 throw new IOException(header);
 
